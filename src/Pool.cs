@@ -244,6 +244,10 @@ public class Pool {
                 hourglassPool.Add (tile as Hourglass);
                 break;
 
+            case "Shoe":
+                shoePool.Add (tile as Shoe);
+                break;
+
             case "Barrel":
                 barrelPool.Add (tile as Barrel);
                 break;

@@ -167,9 +167,8 @@ public class Tile : MonoBehaviour {
 		for (float i = 0; i < targetTime; i += Time.deltaTime) {
 			float normal = i / targetTime;
 			
-			// Runs on every frame after the halfway point, taking a new reverse from the pool each
-			// time while the local variable keeps only the last one.
-			if (normal >= 0.5f) {
+			// Past the halfway point the reverse is taken from the pool once, and kept until the end.
+			if (normal >= 0.5f && reverse == null) {
 				reverse = Map.inst.pool.GiveReverse ();
 				reverse.SetRendOrder (1002);
 				reverse.rectTrans.localRotation = rectTrans.localRotation;
@@ -225,7 +224,7 @@ public class Tile : MonoBehaviour {
 	}
 	virtual public void UpdateUI(){}
 
-	virtual public void MoveToPosAfterTime(Vector2 anchPos, float time){
+	virtual public void MoveToPosAfterTime(Vector2 anchPos, float time = 0.1f){
 		StopCoroutine ("I_MoveToPosAfterTime");
 		StartCoroutine ("I_MoveToPosAfterTime", new Vector2time (anchPos, time));
 	}

@@ -316,6 +316,63 @@ class HeroHealthTip : Tip {
 
 	override public bool PanelIsNeeded(){ return true; }
 }
+class MovementTip : Tip {
+	bool showed = false;
+	string tip = BMLanguagePack.GetTranslatedString ("TID_TUT_MOVEMENT");
+
+	public MovementTip(){
+		showed = PlayerPrefs.GetInt("MovementTip", 0) > 0 ? true : false;
+	}
+	override public bool CanBeShowed(){
+		return !showed && GameController.turnsCount == 0;
+	}
+	override public bool IsAlreadyShowed(){
+		return showed;
+	}
+	override public void Showed(){
+		showed = true; 
+		PlayerPrefs.SetInt("MovementTip", 1);
+	}
+
+	override public string GetTip(){
+		Map.inst.PrepareCardsAroundHero ();
+		Tutorial.inst.PointToPreparedCard ();
+
+		return tip;
+	}
+
+	override public bool PanelIsNeeded(){ return true; }
+}
+class MovementWithFingerTip : Tip {
+	bool showed = false;
+	string tip = BMLanguagePack.GetTranslatedString ("TID_TUT_MOVEMENT_WITH_FINGER");
+
+	public MovementWithFingerTip(){
+		showed = PlayerPrefs.GetInt("MovementWithFingerTip", 0) > 0 ? true : false;
+	}
+	override public bool CanBeShowed(){
+		return !showed && GameController.turnsCount == 0;
+	}
+	override public bool IsAlreadyShowed(){
+		return showed;
+	}
+	override public void Showed(){
+		showed = true; 
+		PlayerPrefs.SetInt("MovementWithFingerTip", 1);
+	}
+
+	override public string GetTip(){
+		Map.inst.PrepareCardsAroundHero ();
+		// The finger goes over a card that isn't a closed blockade; a tap on it moves the hero
+		// there through CheckPosBelowFinger.
+		Tutorial.inst.ShowFingerAbovePreparedCard ();
+		Tutorial.inst.WaitAfterEnd ();
+
+		return tip;
+	}
+
+	override public bool PanelIsNeeded(){ return false; }
+}
 
 class EnemyCardTip : Tip {
 	bool showed = false;
@@ -515,6 +572,34 @@ class HourglassTip : Tip {
 		int lvl = Map.inst.GetPreparedItemCardLvl ();
 		
 		return string.Format(tip, lvl);
+	}
+
+	override public bool PanelIsNeeded(){ return true; }
+}
+class BossCardTip : Tip {
+	bool showed = false;
+	string tip = BMLanguagePack.GetTranslatedString ("TID_TUT_BOSS");
+
+	public BossCardTip(){
+		showed = PlayerPrefs.GetInt("BossCardTip", 0) > 0 ? true : false;
+	}
+	override public bool CanBeShowed(){
+		return !showed && GameController.turnsCount >= 1 && Map.inst.ThereIsMeleeBoss ();
+	}
+	override public bool IsAlreadyShowed(){
+		return showed;
+	}
+	override public void Showed(){
+		showed = true; 
+		PlayerPrefs.SetInt("BossCardTip", 1);
+	}
+
+	override public string GetTip(){
+		Map.inst.PrepareMeleBossForTut ();
+		Tutorial.inst.PointToPreparedCard ();
+
+		// Goes into {0} of the translated string.
+		return string.Format(tip, Map.inst.GetPreparedCharCardMaxLvl ());
 	}
 
 	override public bool PanelIsNeeded(){ return true; }
