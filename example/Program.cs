@@ -70,16 +70,16 @@ public class Host
         return Screen();
     }
 
-    /// <summary> A tap on the board; while a tip shows, its finger or background takes it, as the UI would. </summary>
+    /// <summary> A tap on the board. While a tip shows, the background takes it, or, while the finger
+    /// shows, only the finger does, as the UI would. </summary>
     void Tap(int id)
     {
         Vector3 point = Camera.main.WorldToScreenPoint(Map.inst.canvasTrans.position + (Vector3)Map.inst.GiveMePosOfTile(id));
         Tutorial tut = Tutorial.inst;
-        if (tut && tut.bg.activeInHierarchy)
-        {
-            bool onFinger = tut.finger.activeInHierarchy && Vector2.Distance(tut.finger.transform.position, point) < CellSize() / 2;
-            (onFinger ? tut.finger : tut.bg).GetComponent<Button>().onClick.Invoke();
-        }
+        if (tut && tut.bg.activeInHierarchy && !tut.finger.activeSelf)
+            tut.bg.GetComponent<Button>().onClick.Invoke();
+        else if (tut && tut.bg.activeInHierarchy && Vector2.Distance(tut.finger.transform.position, point) < CellSize() / 2)
+            tut.finger.GetComponent<Button>().onClick.Invoke();
         Engine.Click(point);
     }
 
@@ -100,7 +100,8 @@ public class Host
     static bool Still()
     {
         if (SceneManager.GetActiveScene().name != "Gameplay") return true;
-        if (Tutorial.Showing() || GameController.pause || Death.inst != null) return true;
+        if (GameController.gameState == GameController.GameState.End) return Death.inst != null;
+        if (Tutorial.Showing() || GameController.pause) return true;
         return GameController.gameState == GameController.GameState.Play && !InputHandler.block && !Tutorial.wait;
     }
 

@@ -190,6 +190,7 @@ public static class Scenes
         ((RectTransform)scroll.transform).sizeDelta = new Vector2(560, 160);
         tutorial.text = Add<Text>("Text", scroll.transform);
         tutorial.text.fontSize = 30;
+        tutorial.text.verticalOverflow = VerticalWrapMode.Overflow;
         tutorial.finger = Button("Finger", tutorial.bg.transform, () => { Tutorial.inst.EndTutorial(); Tutorial.inst.CheckPosBelowFinger(); }).gameObject;
         Button("Skip", tutorial.bg.transform, () => Tutorial.inst.Skip(), typeof(ClickSound));
     }

@@ -239,6 +239,8 @@ public class Tutorial : MonoBehaviour {
 		foreach (Tip tip in tips)
 			tip.Showed ();
 		
+		// No move follows a skip, so input is unblocked here even if the tip asked to wait.
+		waitAfterEnd = false;
 		EndTutorial ();
 	}
 
