@@ -32,6 +32,7 @@ public class Host
             Console.WriteLine("> " + line);
             Console.Write(host.Do(line));
         }
+        PlayerPrefs.Save(); // as the player does when the app quits
     }
 
     /// <summary> Runs one command, then frames until the game is still, and gives the screen. </summary>

@@ -24,6 +24,7 @@ public class Blockade : Tile {
         if (turnsToOpening == 0) {
             Sounds.inst.PlayBlockadePass ();
             AnimateAndMoveHeroOnIt (tileId);	
+            Map.inst.BlockInputForTime (DEF_BLOCKING_TIME);
             GameController.inst.DoneTurn (true);
         }
     }

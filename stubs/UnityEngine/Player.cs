@@ -30,9 +30,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 720;
-        public static int height { get; private set; } = 1280;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+        /// <summary> The host's screen. </summary>
+        public static int width { get { return 720; } }
+        public static int height { get { return 1280; } }
     }
 
     public static class Application

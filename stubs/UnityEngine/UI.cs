@@ -12,7 +12,6 @@ namespace UnityEngine
 
     public struct TextGenerationSettings
     {
-        public Vector2 generationExtents;
         public TextAnchor textAnchor;
         public float scaleFactor;
     }
@@ -41,7 +40,7 @@ namespace UnityEngine.UI
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
-            return new TextGenerationSettings { generationExtents = extents, textAnchor = alignment, scaleFactor = 1 };
+            return new TextGenerationSettings { textAnchor = alignment, scaleFactor = 1 };
         }
     }
 
