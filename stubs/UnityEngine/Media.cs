@@ -32,8 +32,8 @@ namespace UnityEngine
     {
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
-        /// <summary> The last trigger set; nothing plays. </summary>
-        public string trigger;
+        // The last trigger set; nothing plays.
+        internal string trigger;
 
         public void SetTrigger(string name) { trigger = name; }
         public void SetBool(string name, bool value) { bools[name] = value; }
