@@ -5,7 +5,7 @@ using Xunit;
 /// <summary> The board's rules, played through taps and the debug keys on a 4x4 board, hero in cell 10. </summary>
 public class BoardTests : GameTest
 {
-    static Pool P { get { return Map.inst.pool; } }
+    static Pool ThePool { get { return Map.inst.pool; } }
 
     /// <summary> An item of that level in cell id, as the map gives it. </summary>
     static T Put<T>(int id, T item, int level) where T : Item
@@ -33,7 +33,7 @@ public class BoardTests : GameTest
     public void TapNextToTheHeroTakesTheCardAndSlidesTheLine(int cell, int[] line)
     {
         NewGame();
-        Put(cell, P.GiveGold(0), 2);
+        Put(cell, ThePool.GiveGold(0), 2);
         Tile[] before = (Tile[])Board.Clone();
         string screen = Do("tap " + cell);
 
@@ -71,7 +71,7 @@ public class BoardTests : GameTest
     public void KillingAnEnemyCostsShieldThenHealthAndPaysItsHealth(int type, int health, int shield, string hero)
     {
         NewGame();
-        MeleeEnemy enemy = P.GiveMeEnemy(type);
+        MeleeEnemy enemy = ThePool.GiveMeEnemy(type);
         enemy.maxHealthPoints = health;
         Place(9, enemy);
         TheHero.shieldLevel = shield;
@@ -91,7 +91,7 @@ public class BoardTests : GameTest
     public void TrapsToggleEachTurnAndHurtOnlyWhenShown(int turns, string trap, string hero)
     {
         NewGame();
-        Trap t = P.GiveTrap();
+        Trap t = ThePool.GiveTrap();
         t.maxHealthPoints = 3;
         Place(9, t).Hide();
         Assert.Contains(trap, Repeat("key G", turns));
@@ -105,13 +105,13 @@ public class BoardTests : GameTest
     public void TheBossComesAtZeroTurnsAndItsDeathRaisesMaxHealthAndMultiplier()
     {
         NewGame();
-        Put(11, P.GivePotion(0), 1);
+        Put(11, ThePool.GivePotion(0), 1);
         Do("tap 11");
         Repeat("key G", 7);
-        Put(7, P.GivePotion(0), 1);
+        Put(7, ThePool.GivePotion(0), 1);
         Assert.Contains("Turns to boss: 1", Do("tap 7"));
         Assert.IsNotType<MeleeBoss>(Board[15]);
-        Put(6, P.GivePotion(0), 1);
+        Put(6, ThePool.GivePotion(0), 1);
         TheHero.curHP = 8;
         Assert.Contains("Turns to boss: 0", Do("tap 6"));
         MeleeBoss boss = Assert.IsType<MeleeBoss>(Board[7]);
@@ -132,7 +132,7 @@ public class BoardTests : GameTest
     public void TakingAnItemMovesTheHeroAndGivesItsLevel(string mode, string kind, int level, int hp, int shield, string shown)
     {
         NewGame("4x4", mode);
-        Item item = kind == "Potion" ? P.GivePotion(0) : kind == "Shield" ? P.GiveShield(0) : (Item)P.GiveShoe();
+        Item item = kind == "Potion" ? ThePool.GivePotion(0) : kind == "Shield" ? ThePool.GiveShield(0) : (Item)ThePool.GiveShoe();
         Put(9, item, level);
         TheHero.curHP = hp;
         TheHero.shieldLevel = shield;
@@ -140,7 +140,7 @@ public class BoardTests : GameTest
         Assert.IsType<Hero>(Board[9]);
         Assert.Contains(shown, screen);
         // Taken, it went back to its pool: the new card is it, or the pool gives it next.
-        Assert.True(Board.Contains(item) || item == (kind == "Shoe" ? P.GiveShoe() : kind == "Potion" ? P.GivePotion(0) : P.GiveShield(0)));
+        Assert.True(Board.Contains(item) || item == (kind == "Shoe" ? ThePool.GiveShoe() : kind == "Potion" ? ThePool.GivePotion(0) : ThePool.GiveShield(0)));
     }
 
     // Timer mode: an hourglass adds its level to the clock, never past the start time.
@@ -148,12 +148,12 @@ public class BoardTests : GameTest
     public void AnHourglassAddsTimeUpToTheStart()
     {
         NewGame("4x4", "Timer");
-        Put(9, P.GiveHourglass(), 5);
+        Put(9, ThePool.GiveHourglass(), 5);
         float start = TimeLeft;
         Do("tap 9");
         Assert.True(TimeLeft > start && TimeLeft <= 60, "capped: " + start + " -> " + TimeLeft);
         Do("wait 20");
-        Put(10, P.GiveHourglass(), 5);
+        Put(10, ThePool.GiveHourglass(), 5);
         start = TimeLeft;
         Do("tap 10");
         Assert.True(TimeLeft > start + 3.5f && TimeLeft < start + 5, "added: " + start + " -> " + TimeLeft);
@@ -164,7 +164,7 @@ public class BoardTests : GameTest
     public void ABarrelGivesAnotherCardAndTheHeroStays()
     {
         NewGame();
-        Put(9, P.GiveBarrel(), 3);
+        Put(9, ThePool.GiveBarrel(), 3);
         string screen = Do("tap 9");
         Assert.IsType<Hero>(Board[10]);
         Assert.IsNotType<Barrel>(Board[9]);
@@ -177,7 +177,7 @@ public class BoardTests : GameTest
     public void ABlockadeOpensAfterFiveTurns()
     {
         NewGame();
-        Blockade blockade = Place(9, P.GiveBlockade());
+        Blockade blockade = Place(9, ThePool.GiveBlockade());
         Assert.Contains("[ 9 Blockade 5]", Do("tap 9"));
         Assert.Contains("[ 9 Blockade 1]", Repeat("key G", 4));
         Assert.Contains("moves 4", Do("tap 9"));
@@ -193,9 +193,9 @@ public class BoardTests : GameTest
     public void BoxedInByClosedBlockadesEndsTheGame(bool oneOpen)
     {
         NewGame();
-        if (oneOpen) { Place(7, P.GiveBlockade()); Repeat("key G", 5); }
-        foreach (int id in oneOpen ? new[] { 15, 9 } : new[] { 7, 15, 9 }) Place(id, P.GiveBlockade());
-        Put(11, P.GivePotion(0), 1);
+        if (oneOpen) { Place(7, ThePool.GiveBlockade()); Repeat("key G", 5); }
+        foreach (int id in oneOpen ? new[] { 15, 9 } : new[] { 7, 15, 9 }) Place(id, ThePool.GiveBlockade());
+        Put(11, ThePool.GivePotion(0), 1);
         // The potion's input block ends before the game does, so the host settles early: wait for it.
         string screen = Do("tap 11", "wait 2");
         Assert.IsType<Blockade>(Board[10]);

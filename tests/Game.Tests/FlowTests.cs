@@ -6,7 +6,7 @@ using Xunit;
 public class FlowTests : GameTest
 {
     static string Line(string screen, string start) { return screen.Split('\n').FirstOrDefault(l => l.StartsWith(start)); }
-    static string T(string id, params object[] args) { return "tip: " + string.Format(BMLanguagePack.GetTranslatedString(id), args); }
+    static string TipText(string id, params object[] args) { return "tip: " + string.Format(BMLanguagePack.GetTranslatedString(id), args); }
     static bool TheHeroIsGone() { return !Board.OfType<Hero>().Single(); }
     static bool Lit(string button) { return Object.FindObjectsOfType<Animator>().Single(a => a.name == button).GetBool("Active"); }
 
@@ -96,9 +96,9 @@ public class FlowTests : GameTest
     [Fact]
     public void TipsComeInOrderOnceEverAndTheFingerMovesTheHero()
     {
-        Assert.Equal(T("TID_TUT_HERO_CARD"), Line(Do("click 4x4", "click Normal", "click Play"), "tip:"));
-        Assert.Equal(T("TID_TUT_HERO'S_HEALTH", 10, 10), Line(Do("tap 0"), "tip:"));
-        Assert.Equal(T("TID_TUT_MOVEMENT"), Line(Do("tap 0"), "tip:"));
+        Assert.Equal(TipText("TID_TUT_HERO_CARD"), Line(Do("click 4x4", "click Normal", "click Play"), "tip:"));
+        Assert.Equal(TipText("TID_TUT_HERO'S_HEALTH", 10, 10), Line(Do("tap 0"), "tip:"));
+        Assert.Equal(TipText("TID_TUT_MOVEMENT"), Line(Do("tap 0"), "tip:"));
         Blockade shut = Map.inst.pool.GiveBlockade();
         Place(6, shut);
         Assert.False(shut.Opened());
@@ -108,12 +108,12 @@ public class FlowTests : GameTest
         string screen = Do("tap 14");
         Assert.IsType<Hero>(Board[14]);
         Assert.EndsWith("moves 1", Line(screen, "gold"));
-        Assert.Equal(T("TID_TUT_ENEMY", 7), Line(screen, "tip:"));
+        Assert.Equal(TipText("TID_TUT_ENEMY", 7), Line(screen, "tip:"));
         Do("tap 0");  // closes it; the potion tip shows and is never closed
 
         host = new Host(1);
         Assert.DoesNotContain("tip:", Do("click Play"));  // the closed ones are gone, the card tips wait for a turn
-        Assert.Equal(T("TID_TUT_POTION", 4), Line(Do("key G"), "tip:"));
+        Assert.Equal(TipText("TID_TUT_POTION", 4), Line(Do("key G"), "tip:"));
         Assert.DoesNotContain("tip:", Do("click Skip", "key G"));
         host = new Host(1);
         Assert.DoesNotContain("tip:", Do("click Play", "key G"));
