@@ -121,6 +121,15 @@ public class FlowTests : GameTest
     }
 
     [Fact]
+    public void SkipOnTheFingerTipFreesInput()
+    {
+        Assert.NotNull(Line(Do("click 4x4", "click Normal", "click Play", "tap 0", "tap 0", "tap 0"), "finger"));
+        Do("click Skip");
+        Assert.False(Tutorial.Showing());
+        Assert.False(InputHandler.block);
+    }
+
+    [Fact]
     public void SoundOffSilencesTheGameAndTheTorchAndDimsTheButton()
     {
         Do("click Sound");
