@@ -77,14 +77,16 @@ public class Host
     {
         Vector3 point = Camera.main.WorldToScreenPoint(Map.inst.canvasTrans.position + (Vector3)Map.inst.GiveMePosOfTile(id));
         Tutorial tut = Tutorial.inst;
-        if (tut && tut.bg.activeInHierarchy && !tut.finger.activeSelf)
-            tut.bg.GetComponent<Button>().onClick.Invoke();
-        else if (tut && tut.bg.activeInHierarchy && Vector2.Distance(tut.finger.transform.position, point) < CellSize() / 2)
-            tut.finger.GetComponent<Button>().onClick.Invoke();
+        if (tut && tut.bg.activeInHierarchy)
+        {
+            float cellSize = Vector2.Distance(Map.inst.GiveMePosOfTile(0), Map.inst.GiveMePosOfTile(1));
+            if (!tut.finger.activeSelf)
+                tut.bg.GetComponent<Button>().onClick.Invoke();
+            else if (Vector2.Distance(tut.finger.transform.position, point) < cellSize / 2)
+                tut.finger.GetComponent<Button>().onClick.Invoke();
+        }
         Engine.Click(point);
     }
-
-    static float CellSize() { return Vector2.Distance(Map.inst.GiveMePosOfTile(0), Map.inst.GiveMePosOfTile(1)); }
 
     /// <summary> Frames until the game has been still a fifth of a second, at most 10 game seconds. </summary>
     void Settle()
@@ -111,19 +113,14 @@ public class Host
         return UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name != "Background" && b.name != "Finger");
     }
 
-    static string Texts(Transform t)
+    /// <summary> The texts shown on an object and its active children. </summary>
+    static IEnumerable<string> Texts(Transform t)
     {
-        var parts = new List<string>();
-        Collect(t, parts);
-        return string.Join(" ", parts);
-    }
-
-    static void Collect(Transform t, List<string> parts)
-    {
-        if (!t.gameObject.activeSelf) return;
+        if (!t.gameObject.activeSelf) yield break;
         var text = t.GetComponent<Text>();
-        if (text && text.text != "") parts.Add(text.text);
-        for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), parts);
+        if (text && text.text != "") yield return text.text;
+        for (int i = 0; i < t.childCount; i++)
+            foreach (string shown in Texts(t.GetChild(i))) yield return shown;
     }
 
     public string Screen()
@@ -158,7 +155,7 @@ public class Host
             {
                 if (tut.text.gameObject.activeInHierarchy) s.AppendLine("tip: " + tut.text.text);
                 if (tut.finger.activeSelf) s.AppendLine("finger over cell " + CellAt(tut.finger.transform.position) + " (tap it)");
-                if (!tut.finger.activeSelf) s.AppendLine("(tap anywhere to close the tip)");
+                else s.AppendLine("(tap anywhere to close the tip)");
             }
         }
         s.AppendLine("buttons: " + string.Join(", ", Buttons().Select(b =>
@@ -181,7 +178,7 @@ public class Host
             {
                 int id = row * dim + col;
                 Tile tile = map[id];
-                cells.Add(("[" + id.ToString().PadLeft(2) + " " + (tile ? tile.GetType().Name + " " + Texts(tile.transform) : "-")).TrimEnd() + "]");
+                cells.Add(("[" + id.ToString().PadLeft(2) + " " + (tile ? tile.GetType().Name + " " + string.Join(" ", Texts(tile.transform)) : "-")).TrimEnd() + "]");
             }
             s.AppendLine(string.Join(" ", cells.Select(c => c.PadRight(20))).TrimEnd());
         }
