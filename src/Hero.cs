@@ -101,6 +101,7 @@ public class Hero : Character
             Damage();
         }
 
+        UpdateUI();
         Pulse();
         CheckIfDead(playSound);
 
@@ -188,6 +189,7 @@ public class Hero : Character
         {
             curHP = maxHealthPoints;
         }
+        UpdateUI();
         Pulse();
     }
     

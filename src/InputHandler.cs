@@ -47,15 +47,9 @@ public class InputHandler
             return;
 
         if (GiveIdsOfTilesAroundHero().Contains(id))
-        {
             map[id].Compare(id, hero);
-            // Nothing else refreshes the hero's health and shield texts after a fight.
-            hero.UpdateUI();
-        }
         else
-        {
             map[id].StartShake();
-        }
     }
 
     public List<int> GiveIdsOfTilesAroundHero()

@@ -195,11 +195,13 @@ public class Tile : MonoBehaviour {
 
 	/// <summary>
 	/// Clears the running flags before stopping coroutines, because stopped coroutines never reach
-	/// their own reset lines and would otherwise block StartLightRotate and StartShake.
+	/// their own reset lines and would otherwise block StartLightRotate and StartShake. A stopped
+	/// shake and the reverse and edge of an unfinished flip are let go too.
 	/// </summary>
 	virtual public void AddToPool(){
 		AllCoroutineAreNotRunning ();
 		StopAllCoroutines ();
+		shakeStartPos = farPos;
 		CheckReverse ();
 	}
 	void AllCoroutineAreNotRunning(){
@@ -213,6 +215,10 @@ public class Tile : MonoBehaviour {
 		if (reverse != null) {
 			reverse.AddToPool ();
 			reverse = null;
+		}
+		if (edge != null) {
+			edge.AddToPool ();
+			edge = null;
 		}
 	}
 
@@ -348,6 +354,11 @@ public class Tile : MonoBehaviour {
 	void StopLightRotateAndShake(){
 		StopCoroutine ("Shake");
 		StopCoroutine ("LightRotate");
+		// A shake stopped midway puts the tile back on its centre and marks "no shake in progress".
+		if (shakeStartPos != farPos) {
+			transform.position = shakeStartPos;
+			shakeStartPos = farPos;
+		}
 	}
 
 	/// <summary>

@@ -75,6 +75,7 @@ namespace GalleNo
 		/// <summary> Adds <c>ScrollRect</c> if missing, sets the values </summary>
 		private void AddScrollRect()
 		{
+			scrollRect = gameObject.GetComponent<ScrollRect>();
 			if ( scrollRect == null )
 			{
 				scrollRect = gameObject.AddComponent<ScrollRect>();
@@ -289,7 +290,7 @@ namespace GalleNo
 				while ( true )
 				{
 					//Moves scroll text speed / panelsize
-					scrollRect.verticalNormalizedPosition -= speed / panelSize.x / ( textSize / panelSize.y ) * Time.deltaTime;
+					scrollRect.verticalNormalizedPosition -= speed / panelSize.y / ( textSize / panelSize.y ) * Time.deltaTime;
 
 					// The vertical pass runs from the top (1) down to panelSpace, then jumps back
 					// to the top.

@@ -63,6 +63,19 @@ public class BoardTests : GameTest
         Assert.Equal(shakes, screen.Contains("cardTap"));
     }
 
+    // A card pooled in the middle of its shake shakes about its new cell when it comes back.
+    [Fact]
+    public void ACardPooledMidShakeShakesInItsNewCell()
+    {
+        NewGame();
+        Gold gold = Place(0, ThePool.GiveGold(0));
+        Do("tap 0");
+        Place(0, ThePool.GivePotion(0));
+        Assert.Same(gold, Place(3, ThePool.GiveGold(0)));
+        Do("tap 3", "wait 1");
+        Assert.True(Vector2.Distance(Map.inst.GiveMePosOfTile(3), gold.rectTrans.anchoredPosition) < 0.5f);
+    }
+
     // Job 3 and Hero.CompareHP: no shield, a shield stronger than the hit, a shield that breaks.
     [Theory]
     [InlineData(0, 4, 0, "[ 9 Hero 6/10]")]

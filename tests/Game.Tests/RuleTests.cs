@@ -50,6 +50,21 @@ public class RuleTests : GameTest
         Assert.Equal(scrolls, rect.verticalNormalizedPosition < start);
         Assert.Equal(!scrolls, text.resizeTextForBestFit);
     }
+
+    [Fact]
+    public void TheTextScrollsThroughAScrollRectThePanelAlreadyHas()
+    {
+        Do("click Play");
+        var panel = new GameObject("Panel");
+        panel.AddComponent<RectTransform>().sizeDelta = new Vector2(200, 50);
+        ScrollRect given = panel.AddComponent<ScrollRect>();
+        var textObject = new GameObject("Text");
+        textObject.AddComponent<RectTransform>().SetParent(panel.transform);
+        textObject.AddComponent<Text>().text = "A line of the tip";
+        panel.AddComponent<GalleNo.ScrollText>();
+        Do("wait 0.1");
+        Assert.Same(textObject.transform, given.content);
+    }
 }
 
 public class CombGenTests
