@@ -54,7 +54,6 @@ public class RuleTests : GameTest
     [Fact]
     public void TheTextScrollsThroughAScrollRectThePanelAlreadyHas()
     {
-        Do("click Play");
         var panel = new GameObject("Panel");
         panel.AddComponent<RectTransform>().sizeDelta = new Vector2(200, 50);
         ScrollRect given = panel.AddComponent<ScrollRect>();
