@@ -51,7 +51,7 @@ public class Music : MonoBehaviour
         return source.volume;
     }
 
-    public static void GetLife(){
+    public static void DestroyYourself(){
         Destroy (inst.gameObject);
     }
 }
