@@ -236,7 +236,7 @@ public class GameController : MonoBehaviour
 			//GO LAST SECOND TICKS
 			if ((int)timer != lastSecond && timer <= 10)
 			{
-				lastSecond = (int)(timer);
+				lastSecond = (int)timer;
 
 				if (lastSecond <=0 ) Sounds.inst.PlayClockTicLast();
 				else

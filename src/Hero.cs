@@ -146,7 +146,7 @@ public class Hero : Character
         heroAnim.SetTrigger("End");
         glowAnim.SetTrigger("End");
 
-        var endPuff = Instantiate(endParti, rectTrans) as GameObject;
+        var endPuff = Instantiate(endParti, rectTrans);
         endPuff.transform.localPosition = new Vector3(0, 0, 0);
 
         float endTime = DEF_BLOCKING_TIME;

@@ -270,11 +270,11 @@ public class Map : MonoBehaviour
         // The local curve repeats every localCurveLength turns. At turn 25 with length 20 it
         // samples the point 5/20 = 0.25.
         int currRelativeTurn = GameController.turnsCount % localCurveLength;
-        float localCurvePoint = (float)currRelativeTurn / (float)localCurveLength;
+        float localCurvePoint = (float)currRelativeTurn / localCurveLength;
         float local = localBalCurve.Evaluate(localCurvePoint);
         // The main curve is sampled by absolute turn count and expressed in percent, hence the
         // division by 100.
-        float main = mainBalCurve.Evaluate((float)GameController.turnsCount) / 100f;
+        float main = mainBalCurve.Evaluate(GameController.turnsCount) / 100f;
         balancingValue = local * main * maxBalancingValue;
 
         if (bossDeathBonusLeft > 0)
@@ -304,7 +304,7 @@ public class Map : MonoBehaviour
         // Boss types wrap around once the health level passes the number of boss types in the
         // pool.
         if (bossTypeId >= pool.MeBossTypesCount)
-            bossTypeId %= pool.MeBossTypesCount;;
+            bossTypeId %= pool.MeBossTypesCount;
         MeleeBoss melBoss = pool.GiveMeBoss(bossTypeId);
         melBoss.maxHealthPoints = healthLevel;
 

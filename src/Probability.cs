@@ -44,7 +44,7 @@ public class Probability {
                 id = RandomId (turns);
             }
         }
-        return (TilesTypes) ((byte) id);
+        return (TilesTypes) id;
     }
 
     /// <summary>
@@ -118,7 +118,7 @@ public class Probability {
                 id = RandomId (turns.itemsProbs, onlySupport, notBarrel);
             }
         }
-        return (ItemsTypes) ((byte) id);
+        return (ItemsTypes) id;
     }
 
     /// <summary>
@@ -165,7 +165,7 @@ public class Probability {
                 id = RandomId (turns.meEnemyProbs);
             }
         }
-        return (EnemiesTypes) ((byte) id);
+        return (EnemiesTypes) id;
     }
 
     int RandomId (MeleeEnemiesProbs data) {
@@ -173,7 +173,7 @@ public class Probability {
             data.normal,
             data.trap,
         };
-        return RandomId (probs: probs);
+        return RandomId (probs);
     }
 
 }
