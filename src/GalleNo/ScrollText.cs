@@ -104,7 +104,7 @@ namespace GalleNo
 			text.horizontalOverflow = horizontalWrap == HorizontalWrapMode.Wrap ? 
 									HorizontalWrapMode.Wrap : HorizontalWrapMode.Overflow;
 			text.verticalOverflow = verticalWrap == VerticalWrapMode.Truncate ?
-									VerticalWrapMode.Truncate : VerticalWrapMode.Overflow;;
+									VerticalWrapMode.Truncate : VerticalWrapMode.Overflow;
 			text.alignment = textAnchor;
 			text.resizeTextForBestFit = false;
 			text.resizeTextMaxSize = fontSize;
